@@ -1,0 +1,12 @@
+namespace Zalvotia.Abp.MqttServer.Message
+{
+    public interface IMqttMessage
+    {
+        string Imei { get; set; }
+
+        byte[] Data { set; get; }
+
+
+        void SetData(string imei, byte[] data);
+    }
+}

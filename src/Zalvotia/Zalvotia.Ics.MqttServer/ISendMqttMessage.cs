@@ -1,0 +1,7 @@
+namespace Zalvotia.Abp.MqttServer.Message
+{
+    public interface ISendMqttMessage
+    {
+        byte[] GetData();
+    }
+}

@@ -1,0 +1,103 @@
+#region
+
+using System;
+using System.IO;
+using System.Text;
+
+#endregion
+
+namespace Zalvotia.Abp.MqttServer.Message
+{
+    public class IcsBufferReader : IBufferReader
+    {
+        private byte[] _data;
+
+        private int _offset;
+
+        public IcsBufferReader(byte[] data)
+        {
+            _data = data;
+            _offset = 0;
+        }
+
+        public byte ReadByte()
+        {
+            return _data[_offset++];
+        }
+
+
+        public byte[] ReadBytes(int len)
+        {
+            using var ms = new MemoryStream(_data, _offset, len);
+            _offset += len;
+            return ms.ToArray();
+        }
+
+        public float ReadFloat()
+        {
+            var offset = _offset;
+            _offset += 4;
+            var floatVariable = BitConverter.ToSingle(
+                new[] {_data[offset + 3], _data[offset + 2], _data[offset + 1], _data[offset]}, 0);
+            return floatVariable;
+        }
+
+        public virtual ushort ReadUInt16()
+        {
+            var offset = _offset;
+            _offset += 2;
+            var result = BitConverter.ToUInt16(new[] {_data[offset + 1], _data[offset]}, 0);
+            return result;
+        }
+
+        public virtual uint ReadUInt32()
+        {
+            var offset = _offset;
+            _offset += 4;
+            var result = BitConverter.ToUInt32(
+                new[] {_data[offset + 3], _data[offset + 2], _data[offset + 1], _data[offset]}, 0);
+            return result;
+        }
+
+        public virtual long ReadLong32()
+        {
+            var offset = _offset;
+            _offset += 4;
+            var value = (long) _data[offset] << (8 * 3) | (long) _data[offset + 1] << (8 * 2) |
+                        (long) _data[offset + 2] << 8 | _data[offset + 3];
+            return value;
+        }
+
+        public virtual string ReadString(int len)
+        {
+            var offset = _offset;
+            _offset += len;
+            var realLen = 0;
+            for (var i = 0; i < len; i++)
+            {
+                if (_data[offset + i] == 0)
+                    break;
+                realLen += 1;
+            }
+
+            return Encoding.ASCII.GetString(_data, offset, realLen);
+        }
+
+
+        public virtual double ReadDouble16(double d)
+        {
+            return ReadUInt16() / d;
+        }
+
+        public virtual double ReadDouble32(double d)
+        {
+            return ReadUInt32() / d;
+        }
+
+        public virtual DateTime ReadDateTime()
+        {
+            var sec = Convert.ToInt64(ReadUInt32());
+            return DateTimeOffset.FromUnixTimeSeconds(sec).LocalDateTime;
+        }
+    }
+}
