@@ -24,7 +24,6 @@ namespace Zalvotia.Abp.MqttServer.Tests
             await host.StartAsync();
 
             var factory = new MqttClientFactory();
-            var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build();
             using var subscriber = factory.CreateMqttClient();
             using var publisher = factory.CreateMqttClient();
             var received = new ConcurrentQueue<(string Topic, string Payload)>();
@@ -34,7 +33,7 @@ namespace Zalvotia.Abp.MqttServer.Tests
                     Encoding.ASCII.GetString(e.ApplicationMessage.Payload.ToArray())));
                 return Task.CompletedTask;
             };
-            await subscriber.ConnectAsync(options);
+            await subscriber.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build());
             await subscriber.SubscribeAsync("ics/#");
             await publisher.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build());
             await publisher.PublishStringAsync("ics/861234567890123", "first");
