@@ -34,7 +34,7 @@ namespace Zalvotia.Abp.MqttServer
 
         public Task StopAsync(CancellationToken cancellationToken)
         {
-            ((IAbpApplication) _application).Shutdown();
+            _application.Shutdown();
             return Task.CompletedTask;
         }
     }
