@@ -7,6 +7,6 @@ namespace Zalvotia.Abp.MqttServer.Message
         byte[] Data { set; get; }
 
 
-        void SetData(string imei, byte[] data);
+        void SetData(string topic, byte[] data);
     }
 }
