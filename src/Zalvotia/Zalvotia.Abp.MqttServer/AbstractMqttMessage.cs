@@ -22,9 +22,9 @@ namespace Zalvotia.Abp.MqttServer.Message
 
         public virtual ushort GetUInt16(int offset)
         {
-            int misdata = Data[offset + 1];
-            misdata = misdata | Data[offset] << 8;
-            return (ushort) (misdata & 0x00FFFF);
+            int value = Data[offset + 1];
+            value = value | Data[offset] << 8;
+            return (ushort) (value & 0x00FFFF);
         }
 
         public virtual ulong GetUInt32(int offset)
