@@ -37,26 +37,23 @@ namespace Zalvotia.Abp.MqttServer.Message
         {
             var offset = _offset;
             _offset += 4;
-            var floatVariable = BitConverter.ToSingle(
+            return BitConverter.ToSingle(
                 new[] {_data[offset + 3], _data[offset + 2], _data[offset + 1], _data[offset]}, 0);
-            return floatVariable;
         }
 
         public virtual ushort ReadUInt16()
         {
             var offset = _offset;
             _offset += 2;
-            var result = BitConverter.ToUInt16(new[] {_data[offset + 1], _data[offset]}, 0);
-            return result;
+            return BitConverter.ToUInt16(new[] {_data[offset + 1], _data[offset]}, 0);
         }
 
         public virtual uint ReadUInt32()
         {
             var offset = _offset;
             _offset += 4;
-            var result = BitConverter.ToUInt32(
+            return BitConverter.ToUInt32(
                 new[] {_data[offset + 3], _data[offset + 2], _data[offset + 1], _data[offset]}, 0);
-            return result;
         }
 
         public virtual long ReadLong32()
