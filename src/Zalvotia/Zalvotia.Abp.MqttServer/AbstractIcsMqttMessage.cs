@@ -42,17 +42,17 @@ namespace Zalvotia.Abp.MqttServer.Message
                     throw new InvalidDataException("Item header exceeds the frame body.");
                 }
 
-                var dataType = data[offset];
-                var len2 = data[offset + 1];
+                var key = data[offset];
+                var itemLen = data[offset + 1];
                 offset += 2;
-                if (offset + len2 > len + 3)
+                if (offset + itemLen > len + 3)
                 {
                     throw new InvalidDataException("Item length exceeds the frame body.");
                 }
 
-                var reader = new IcsBufferReader(data.Copy(offset, len2));
-                BuildItem(dataType, reader);
-                offset += len2;
+                var reader = new IcsBufferReader(data.Copy(offset, itemLen));
+                BuildItem(key, reader);
+                offset += itemLen;
             }
         }
 
