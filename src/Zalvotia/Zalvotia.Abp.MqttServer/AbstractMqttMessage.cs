@@ -54,14 +54,14 @@ namespace Zalvotia.Abp.MqttServer.Message
             return Encoding.ASCII.GetString(Data, offset, realLen);
         }
 
-        public virtual double GetDouble16(int offset, double d)
+        public virtual double GetDouble16(int offset, double divisor)
         {
-            return GetUInt16(offset) / d;
+            return GetUInt16(offset) / divisor;
         }
 
-        public virtual double GetDouble32(int offset, double d)
+        public virtual double GetDouble32(int offset, double divisor)
         {
-            return GetUInt32(offset) / d;
+            return GetUInt32(offset) / divisor;
         }
 
         public virtual DateTime GetDateTime(int offset)

@@ -16,9 +16,9 @@ namespace Zalvotia.Abp.MqttServer.Message
 
         string ReadString(int len);
 
-        double ReadDouble16(double d);
+        double ReadDouble16(double divisor);
 
-        double ReadDouble32(double d);
+        double ReadDouble32(double divisor);
 
         DateTime ReadDateTime();
         

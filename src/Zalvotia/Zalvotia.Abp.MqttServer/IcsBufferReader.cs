@@ -81,14 +81,14 @@ namespace Zalvotia.Abp.MqttServer.Message
         }
 
 
-        public virtual double ReadDouble16(double d)
+        public virtual double ReadDouble16(double divisor)
         {
-            return ReadUInt16() / d;
+            return ReadUInt16() / divisor;
         }
 
-        public virtual double ReadDouble32(double d)
+        public virtual double ReadDouble32(double divisor)
         {
-            return ReadUInt32() / d;
+            return ReadUInt32() / divisor;
         }
 
         public virtual DateTime ReadDateTime()
